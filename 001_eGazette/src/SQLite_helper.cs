@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace eGazette
+{
+    public interface ISQLite
+    {
+        SQLiteConnection GetConnection();
+    }
+}
