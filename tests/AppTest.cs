@@ -58,6 +58,20 @@ namespace eGazette.Tests
             Forms.RunUntilIdle();
         }
 
+        // A search from the Search tab in Public Works, 01/11/2026 to 11/12/2026.
+        protected SearchResultPage Search(string criteria, string text)
+        {
+            var search = Tab<SearchPage>(Start());
+            var picker = Named<Picker>(search, "Picker_Department");
+            picker.SelectedIndex = picker.Items.IndexOf("Public Works Department");
+            Named<DatePicker>(search, "fromdate").Date = new DateTime(2026, 11, 1);
+            Named<DatePicker>(search, "todate").Date = new DateTime(2026, 12, 11);
+            Named<RadioButton>(search, criteria).IsChecked = true;
+            Named<Entry>(search, "entrytext").Text = text;
+            Run(() => Named<Button>(search, "Search").SendClicked());
+            return (SearchResultPage)Current;
+        }
+
         // Each row of a list as its item template shows it.
         protected static List<string> Rows(Element page, string list)
         {

@@ -44,7 +44,7 @@ namespace eGazette
         private void DeleteNow(object sender, System.EventArgs e)
         {
             saveDatabase = new SaveDatabase();
-            saveDatabase.DeleteRecords("delete from SaveModel where DateRange = '" + EscapeSql(DateRan) + "' and Searchkeyword = '" + EscapeSql(keyword) + "'");
+            saveDatabase.DeleteRecords("delete from SaveModel where DateRange = '" + EscapeSql(DateRan) + "' and Searchkeyword = '" + EscapeSql(keyword) + "' and radiobutton = '" + EscapeSql(radio) + "'");
             DisplayAlert("eGazette", "Records for this list deleted successfully", "OK");
             App.Current.MainPage = new NavigationPage(new TabView_Page());
         }
@@ -57,7 +57,7 @@ namespace eGazette
         {
             var currentRecord = args.Item as SaveModel;
             saveDatabase = new SaveDatabase();
-            IEnumerable<SaveModel> items = saveDatabase.GetRecords("Select * from SaveModel where number = '" + EscapeSql(currentRecord.number) + "'");
+            IEnumerable<SaveModel> items = saveDatabase.GetRecords("Select * from SaveModel where number = '" + EscapeSql(currentRecord.number) + "' and DateRange = '" + EscapeSql(DateRan) + "' and Searchkeyword = '" + EscapeSql(keyword) + "' and radiobutton = '" + EscapeSql(radio) + "'");
             Content_DetailedList.ItemsSource = items;
             TitleofContent.Text = currentRecord.number;
             string[] caption = TitleofContent.Text.Split('/');

@@ -8,10 +8,12 @@ namespace eGazette
     public partial class SearchResultPage : ContentPage
     {
         public SearchDatabase searchDatabase;
+        public SaveDatabase saveDatabase;
         public string searchurl, DeptName, DateRan, keyword, radio;
         public SearchResultPage(string deptcode, string searchtext, string fday, string fmonth, int fyear, string tday, string tmonth, int tyear, string radiobtn)
         {
             searchDatabase = new SearchDatabase();
+            saveDatabase = new SaveDatabase();
             InitializeComponent();
             DeptName = App.List_Department.FirstOrDefault(dept => dept.DeptCode == deptcode)?.DeptName;
             DateRan = fday + "/" + fmonth + "/" + fyear + " - " + tday + "/" + tmonth + "/" + tyear;
@@ -42,6 +44,26 @@ namespace eGazette
                 DetailedList.ItemsSource = searchDatabase.GetRecords("Select distinct(number) from SearchModel").ToList();
                 Loading_activity.IsVisible = false;
             });
+        }
+
+        private void SaveNow(object sender, System.EventArgs e)
+        {
+            foreach (var record in searchDatabase.GetRecords("Select * from SearchModel"))
+            {
+                saveDatabase.AddRecords(new SaveModel
+                {
+                    title = record.title,
+                    number = record.number,
+                    urlname = record.urlname,
+                    urlno = record.urlno,
+                    DeptName = record.DeptName,
+                    DateRange = record.DateRange,
+                    radiobutton = record.radiobutton,
+                    Searchkeyword = record.Searchkeyword
+                });
+            }
+            DisplayAlert("eGazette", "Records for this list saved successfully", "OK");
+            App.Current.MainPage = new NavigationPage(new TabView_Page());
         }
 
         void Handle_ItemTapped(object obj, ItemTappedEventArgs args)
