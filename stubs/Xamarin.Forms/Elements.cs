@@ -29,19 +29,18 @@ namespace Xamarin.Forms
 
     public class Binding
     {
+        readonly string path, stringFormat;
+
         public Binding(string path, string stringFormat = null)
         {
-            Path = path;
-            StringFormat = stringFormat;
+            this.path = path;
+            this.stringFormat = stringFormat;
         }
-
-        public string Path { get; }
-        public string StringFormat { get; }
 
         internal string Evaluate(object source)
         {
-            var value = source?.GetType().GetProperty(Path)?.GetValue(source);
-            return StringFormat == null ? value?.ToString() : string.Format(StringFormat, value);
+            var value = source?.GetType().GetProperty(path)?.GetValue(source);
+            return stringFormat == null ? value?.ToString() : string.Format(stringFormat, value);
         }
     }
 
