@@ -13,12 +13,12 @@ namespace eGazette
             Lbl_AppNameWithVersion.Text = "eGazette v" + VersionTracking.CurrentVersion;
         }
 
-        void TORTERIO_Call(object sender, EventArgs e)
+        void Call_Tapped(object sender, EventArgs e)
         {
             Launcher.OpenAsync("tel:+15550100000");
         }
 
-        void TORTERIO_Website(object sender, EventArgs e)
+        void Website_Tapped(object sender, EventArgs e)
         {
             Browser.OpenAsync("https://gazette-portal.example");
         }
