@@ -29,18 +29,18 @@ namespace eGazette
                    await App.GetGazetteData();
                    Loading_activity.IsVisible = false;
                }
-               var Sample = database.GetRecords("Select distinct(number) from gazetteData").ToList();
-               if (Sample.Any())
+               var items = database.GetRecords("Select distinct(number) from gazetteData").ToList();
+               if (items.Any())
                {
-                   DetailedList.ItemsSource = Sample;
+                   DetailedList.ItemsSource = items;
                }
                else
                {
                    Loading_activity.IsVisible = true;
                    await App.GetGazetteData();
                    Loading_activity.IsVisible = false;
-                   Sample = database.GetRecords("Select distinct(number) from gazetteData").ToList();
-                   DetailedList.ItemsSource = Sample;
+                   items = database.GetRecords("Select distinct(number) from gazetteData").ToList();
+                   DetailedList.ItemsSource = items;
                }
                Lbl_LastUpdate.Text = "Data Refreshed " + Preferences.Get("LastSync", DateTime.Now).ToString(App.DateTimeFormat);
 
@@ -54,9 +54,9 @@ namespace eGazette
         {
             var currentRecord = e.Item as GazetteData;
             var database = new GazetteDatabase();
-            var Sample = database.GetRecords("Select * from GazetteData where number = '" + (currentRecord.number ?? "").Replace("'", "''") + "'");
+            var items = database.GetRecords("Select * from GazetteData where number = '" + (currentRecord.number ?? "").Replace("'", "''") + "'");
             popupDetails.IsVisible = true;
-            Content_DetailedList.ItemsSource = Sample;
+            Content_DetailedList.ItemsSource = items;
             TitleofContent.Text = currentRecord.number;
             string[] seg = TitleofContent.Text.Split('/');
             Lbl_ViewGazette.Text = " " + seg[0] + "/" + seg[4];
