@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Xamarin.Forms;
 
 
@@ -21,8 +20,7 @@ namespace eGazette
 
             InitializeComponent();
 
-            IEnumerable<SaveModel> v = saveDatabase.GetRecords("SELECT * FROM SaveModel GROUP BY DateRange, Searchkeyword, radiobutton ORDER BY DateRange, Searchkeyword, radiobutton");
-            DetailedList.ItemsSource = v;
+            DetailedList.ItemsSource = saveDatabase.GetRecords("SELECT * FROM SaveModel GROUP BY DateRange, Searchkeyword, radiobutton ORDER BY DateRange, Searchkeyword, radiobutton");
             DetailedList.IsVisible = true;
         }
 
@@ -34,9 +32,9 @@ namespace eGazette
         void Handle_ItemTapped(object obj, ItemTappedEventArgs args)
         {
             saveDatabase = new SaveDatabase();
-            SaveModel Exam = args.Item as SaveModel;
+            SaveModel currentRecord = args.Item as SaveModel;
 
-            Navigation.PushAsync(new SavedResultsPage(Exam.DeptName, Exam.DateRange, Exam.Searchkeyword, Exam.radiobutton, "Select distinct(number) From SaveModel where (DateRange = '" + SqlText(Exam.DateRange) + "' and Searchkeyword = '" + SqlText(Exam.Searchkeyword) + "'  and radiobutton = '" + SqlText(Exam.radiobutton) + "')"));
+            Navigation.PushAsync(new SavedResultsPage(currentRecord.DeptName, currentRecord.DateRange, currentRecord.Searchkeyword, currentRecord.radiobutton, "Select distinct(number) From SaveModel where (DateRange = '" + SqlText(currentRecord.DateRange) + "' and Searchkeyword = '" + SqlText(currentRecord.Searchkeyword) + "'  and radiobutton = '" + SqlText(currentRecord.radiobutton) + "')"));
         }
 
         static string SqlText(string value)

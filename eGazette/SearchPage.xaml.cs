@@ -26,8 +26,7 @@ namespace eGazette
                 RecentBtn.IsVisible = false;
             }
             todate.MaximumDate = DateTime.Now;
-            DateTime twomonth = DateTime.Now.AddMonths(-1);
-            fromdate.Date = twomonth;
+            fromdate.Date = DateTime.Now.AddMonths(-1);
             fromdate.MaximumDate = DateTime.Now;
             
             radioBtns = "Subject & Keyword";
@@ -62,7 +61,6 @@ namespace eGazette
         private void SavedResults(object sender, EventArgs e)
         {
             this.saveDatabase = new SaveDatabase();
-            SaveModel lst = new SaveModel();
             Navigation.PushAsync(new SearchIndexPage());
         }
         private void SearchBtn(object sender, EventArgs e)
